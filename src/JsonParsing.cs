@@ -21,6 +21,8 @@ public class JsonParsing : MonoBehaviour
     public int GameID = 101;
     [Tooltip("Store ID for app store,(p) PlayStore OR (a) Amazon OR (s) Samsung.")]
     public string store = "a";
+    [Tooltip("Address of the banner API.")]
+    public string bannerApiUrl = "http://www.banner-server.example/advertisement_portal/api/androidBanners";
     #region MonoBehaviour Methods
     private void Start()
     {
@@ -45,14 +47,13 @@ public class JsonParsing : MonoBehaviour
     /// </summary>
     public void getData()
     {
-        string url = "http://www.banner-server.example/advertisement_portal/api/androidBanners";
         WWWForm form = new WWWForm();
         form.AddField("key", AndroidORiOS);
         form.AddField("game_id", GameID);
         form.AddField("recent_banner", BannerID);
         form.AddField("imageType", screenOrientation);
         form.AddField("banner_type", store);
-        WWW www = new WWW(url, form);
+        WWW www = new WWW(bannerApiUrl, form);
         StartCoroutine(WaitForRequest(www));
     }
 
