@@ -1,4 +1,4 @@
-// The start: does the engine's part. It builds the scene, runs frames and passes on typed lines as buttons.
+// The start: builds the scene, runs frames and passes on typed lines as buttons.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -96,6 +96,10 @@ public class JsonParsing : MonoBehaviour
         using (WWW www = new WWW(url))
         {
             yield return www;
+            if (www.error != null)
+            {
+                yield break;
+            }
             Debug.Log("loaded");
             panel.gameObject.SetActive(true);
             www.LoadImageIntoTexture(tex);

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The tests of one class run one at a time; each starts from no prefs and no instances.
+// Each test starts from no prefs and no instances.
 public class JobTests
 {
     private const string Address = "http://127.0.0.1:18085/";
@@ -53,7 +53,8 @@ public class JobTests
         Assert.Equal((false, null, true), (helli.downHelliBtn.activeSelf, car.transform.parent, car.GetComponent<Rigidbody>().useGravity));
         Engine.Frame(1.5f);
         Assert.Equal(0, helli.endMarker.position.y);
-        Engine.Frame(10);
+        Engine.Frame(1);
+        Engine.Frame(9);
         Assert.Equal((15f, 15f), (helli.endMarker.position.y, helli.transform.position.y));
     }
 

@@ -4,7 +4,7 @@ using System.Text.Json;
 using System.Web;
 
 BannerServer.Start(args.FirstOrDefault() ?? "http://127.0.0.1:8085/");
-Console.WriteLine("Banner stand-in listening.");
+Console.WriteLine("Listening.");
 Thread.Sleep(Timeout.Infinite);
 
 public static class BannerServer

@@ -1,4 +1,4 @@
-// Stand-in for the game engine: objects, components, behaviours and the frame loop.
+// Stand-in for the game engine: objects, behaviours and the frame loop.
 using System.Collections;
 using System.Reflection;
 

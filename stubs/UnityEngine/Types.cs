@@ -38,7 +38,7 @@ public static class Application
     public static void OpenURL(string url) => Console.WriteLine("OpenURL " + url);
 }
 
-// Ints kept in PlayerPrefs.txt in the working directory, one key=value a line.
+// Ints kept in PlayerPrefs.txt, one key=value a line.
 public static class PlayerPrefs
 {
     private const string Path = "PlayerPrefs.txt";

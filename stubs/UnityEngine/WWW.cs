@@ -34,7 +34,7 @@ public class WWW : IDisposable
         }
     }
 
-    // Width and height from the PNG header.
+    // Size from the PNG header.
     public void LoadImageIntoTexture(Texture2D tex)
     {
         tex.width = BinaryPrimitives.ReadInt32BigEndian(bytes.AsSpan(16));
