@@ -53,8 +53,7 @@ public class JsonParsing : MonoBehaviour
         form.AddField("recent_banner", BannerID);
         form.AddField("imageType", screenOrientation);
         form.AddField("banner_type", store);
-        WWW www = new WWW(bannerApiUrl, form);
-        StartCoroutine(WaitForRequest(www));
+        StartCoroutine(WaitForRequest(new WWW(bannerApiUrl, form)));
     }
 
     IEnumerator WaitForRequest(WWW www)
@@ -103,8 +102,7 @@ public class JsonParsing : MonoBehaviour
             Debug.Log("loaded");
             panel.gameObject.SetActive(true);
             www.LoadImageIntoTexture(tex);
-            Rect rec = new Rect(0, 0, tex.width, tex.height);
-            im.sprite = Sprite.Create(tex, rec, new Vector2(0, 0), 0.01f);
+            im.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0), 0.01f);
 
         }
     }

@@ -135,10 +135,8 @@ public class SoundManager : MonoBehaviour {
 
     public void RandomizeSfx(bool isLooped, params AudioClip[] clips)
     {
-        int randomIndex = UnityEngine.Random.Range(0, clips.Length);
-        float randompitch = UnityEngine.Random.Range(lowPitchRange, highPitchRange);
-        efxSource.pitch = randompitch;
-        efxSource.clip = clips[randomIndex];
+        efxSource.clip = clips[UnityEngine.Random.Range(0, clips.Length)];
+        efxSource.pitch = UnityEngine.Random.Range(lowPitchRange, highPitchRange);
         efxSource.Play();
     }
 
@@ -148,8 +146,7 @@ public class SoundManager : MonoBehaviour {
         {
             if(!driftSource.isPlaying)
             {
-                float randompitch = UnityEngine.Random.Range(lowPitchRange, highPitchRange);
-                driftSource.pitch = randompitch;
+                driftSource.pitch = UnityEngine.Random.Range(lowPitchRange, highPitchRange);
                 driftSource.clip = driftClip;
                 driftSource.Play();
             }
