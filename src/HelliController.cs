@@ -46,7 +46,7 @@ public class HelliController : MonoBehaviour
     void NowGo()
     {
         // Raising the target 15 units restarts the lerp from here, two seconds after the drop.
-        endMarker.position = new Vector3(endMarker.transform.position.x, endMarker.transform.position.y + 15, endMarker.transform.position.z);
+        endMarker.position = new Vector3(endMarker.position.x, endMarker.position.y + 15, endMarker.position.z);
         startMarker.position = transform.position;
         startTime = Time.time;
         journeyLength = Vector3.Distance(startMarker.position, endMarker.position);

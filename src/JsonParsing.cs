@@ -100,7 +100,7 @@ public class JsonParsing : MonoBehaviour
                 yield break;
             }
             Debug.Log("loaded");
-            panel.gameObject.SetActive(true);
+            panel.SetActive(true);
             www.LoadImageIntoTexture(tex);
             im.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0), 0.01f);
 

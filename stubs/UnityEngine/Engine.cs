@@ -20,7 +20,6 @@ public class GameObject : Object
     private readonly List<Component> components = [];
     public bool activeSelf { get; private set; } = true;
     public Transform transform => GetComponent<Transform>();
-    public GameObject gameObject => this;
     public bool activeInHierarchy => activeSelf;
 
     public GameObject() => AddComponent<Transform>();
