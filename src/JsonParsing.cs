@@ -76,11 +76,11 @@ public class JsonParsing : MonoBehaviour
 
     private void Processjson(string jsonString)
     {
-        var jsonvale = JsonMapper.ToObject(jsonString);
-        link = jsonvale["link"].ToString();
-        BannerID = int.Parse(jsonvale["banner_id"].ToString());
+        var jsonData = JsonMapper.ToObject(jsonString);
+        link = jsonData["link"].ToString();
+        BannerID = int.Parse(jsonData["banner_id"].ToString());
         Debug.Log("JSON Response: " + BannerID);
-        StartCoroutine(loadimage(jsonvale["image"].ToString()));
+        StartCoroutine(loadimage(jsonData["image"].ToString()));
     }
 
     /// <summary>
